@@ -1,0 +1,17 @@
+namespace ElroZo.Container;
+
+public class FullContainer : BaseContainer
+{
+    public int Weight { get; set; } = 0;
+
+    public bool IsRefrigerated { get; set; } = false;
+
+    public override float Fee()
+    {
+        const int M = 100;
+
+        // Weight / M is integer division, so only whole hundreds count: a weight of 250 gives 1500
+        // + 2 * 1.014 = 1502.028.
+        return 1500 + (Weight / M) * 1.014f;
+    }
+}

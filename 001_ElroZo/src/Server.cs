@@ -1,0 +1,140 @@
+namespace ElroZo;
+
+using System;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+
+public class Server
+{
+    private Company company = new();
+
+    private bool isRunning = false;
+
+    private TcpListener? listener;
+
+    /// <summary>
+    /// Listens only on loopback, so only clients on this machine can connect.
+    /// </summary>
+    public void SetupServer(int port = 23)
+    {
+        listener = new(IPAddress.Loopback, port);
+        listener.Start();
+
+        isRunning = true;
+    }
+
+    public async Task ServerLoop()
+    {
+        // The flag is read only between clients, so "stop" ends the loop after its own connection
+        // has been handled.
+        while (isRunning)
+        {
+            // Each connection carries exactly one command. The loop then waits for the next
+            // client.
+            TcpClient client = await listener!.AcceptTcpClientAsync();
+
+            if (!client.Connected)
+                continue;
+
+            StreamReader reader = new(client.GetStream());
+            StreamWriter writer = new(client.GetStream());
+
+            string? line = await reader.ReadLineAsync();
+
+            // A client that closes before sending a line adds nothing and gets no reply.
+            if (line == null)
+                continue;
+
+
+            // Commands are matched case-insensitively. Unknown commands are ignored and send no
+            // response.
+            switch (line.ToLower())
+            {
+                case "addhalf":
+                    Container.HalfContainer halfContainers = await GetHalfContainer(reader, writer);
+
+                    company.Add(halfContainers);
+                    break;
+                case "addfull":
+                    Container.FullContainer fullContainer = await GetFullContainer(reader, writer);
+
+                    company.Add(fullContainer);
+                    break;
+                case "add":
+                    break;
+                case "clear":
+                    break;
+                case "stop":
+                    // The report is written before the flag is cleared, and it reaches the client
+                    // at the Flush below.
+                    writer.WriteLine(company.GenerateReadableReport());
+                    StopServer();
+                    break;
+                default:
+                    break;
+            }
+
+            // The writer auto-flushes nothing, so prompts and the report are only sent here. The
+            // client therefore sees no prompt before it has typed every answer.
+            writer.Flush();
+        }
+    }
+
+    private async Task<Container.HalfContainer> GetHalfContainer(StreamReader reader, StreamWriter writer)
+    {
+        await writer.WriteLineAsync("Description:");
+        string? description = await reader.ReadLineAsync();
+
+        await writer.WriteLineAsync("Originating country:");
+        string? country = await reader.ReadLineAsync();
+
+        await writer.WriteLineAsync("Volume:");
+        string? volume = await reader.ReadLineAsync();
+
+        // Missing or non-numeric input becomes a volume of 0, which gives the base fee of 800.
+        if (!Int32.TryParse(volume ?? "0", out int parsedVolume))
+            parsedVolume = 0;
+
+        Container.HalfContainer container = new Container.HalfContainer()
+        {
+            Description = description ?? "",
+            CountryOfOrigin = country ?? "",
+            Volume = parsedVolume
+        };
+
+        return container;
+    }
+    private async Task<Container.FullContainer> GetFullContainer(StreamReader reader, StreamWriter writer)
+    {
+        await writer.WriteLineAsync("Description:");
+        string? description = await reader.ReadLineAsync() ?? "";
+
+        await writer.WriteLineAsync("Originating country:");
+        string? country = await reader.ReadLineAsync() ?? "";
+
+        await writer.WriteLineAsync("Weight:");
+        string? weight = await reader.ReadLineAsync() ?? "0";
+
+        await writer.WriteLineAsync("Is refrigerated:");
+        string? refridgerated = await reader.ReadLineAsync() ?? "false";
+
+        // Missing or non-numeric weight becomes 0, which gives the base fee of 1500.
+        if (!Int32.TryParse(weight, out int parsedWeight))
+            parsedWeight = 0;
+
+        return new Container.FullContainer()
+        {
+            Description = description,
+            CountryOfOrigin = country,
+            Weight = parsedWeight,
+            IsRefrigerated = refridgerated.ToLower() == "true"
+        };
+    }
+
+    public void StopServer()
+    {
+        isRunning = false;
+        Console.WriteLine("stopping");
+    }
+}
