@@ -2,6 +2,7 @@ namespace ElroZo.Tests;
 
 using System.Net;
 using System.Net.Sockets;
+
 public class ServerTests : IDisposable
 {
     private const int TimeoutMs = 5000;
