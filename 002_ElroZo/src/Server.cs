@@ -10,6 +10,7 @@ namespace ElroZo {
     public class Server {
         private readonly Company company;
         private TcpListener listener;
+        private TcpClient currentClient;
         private bool serverRunning;
 
         public Server(Company company) {
@@ -30,6 +31,7 @@ namespace ElroZo {
                     // The using declarations dispose the writer, reader, stream and client at the
                     // end of each iteration, closing the connection.
                     using var client = await listener.AcceptTcpClientAsync();
+                    currentClient = client;
                     using var stream = client.GetStream();
                     using var reader = new StreamReader(stream);
                     using var writer = new StreamWriter(stream) { AutoFlush = true };
@@ -134,6 +136,8 @@ namespace ElroZo {
         public void StopServer() {
             serverRunning = false;
             listener?.Stop();
+            // Closing the current client ends a read that waits on it, so the loop can exit.
+            currentClient?.Close();
         }
     }
 }

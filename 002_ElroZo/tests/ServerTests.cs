@@ -104,5 +104,16 @@ namespace ElroZo.Tests {
 
             await loop.WaitAsync(TimeSpan.FromMilliseconds(TimeoutMs));
         }
+
+        [Fact]
+        public async Task StopServerEndsLoopWhileAClientIsIdle() {
+            using var client = new TcpClient("127.0.0.1", port);
+            using var reader = new StreamReader(client.GetStream());
+            Assert.Equal("WELCOME", reader.ReadLine());
+
+            server.StopServer();
+
+            await loop.WaitAsync(TimeSpan.FromMilliseconds(TimeoutMs));
+        }
     }
 }
