@@ -20,4 +20,13 @@ public class CompanyTests
             "nl 1\n",
             company.GenerateReport());
     }
+
+    [Fact]
+    public void GenerateReadableReportKeepsEachUnitsId()
+    {
+        Company company = new();
+        company.Add(new QuarterContainer());
+
+        Assert.Equal(company.GenerateReadableReport(), company.GenerateReadableReport());
+    }
 }

@@ -3,10 +3,9 @@ namespace ElroZo.Container;
 public abstract class BaseContainer
 {
     /// <summary>
-    /// Every read of Id draws a fresh random value and nothing is stored, so two reads of the same
-    /// unit differ.
+    /// A random non-negative value drawn once per unit, so every read of the same unit agrees.
     /// </summary>
-    public int Id => GetId();
+    public int Id { get; } = GetId();
 
     public string Description { get; set; } = "";
 
@@ -14,8 +13,8 @@ public abstract class BaseContainer
 
     public abstract float Fee();
 
-    private int GetId()
+    private static int GetId()
     {
-        return (int)Random.Shared.NextInt64();
+        return Random.Shared.Next();
     }
 }
