@@ -32,13 +32,13 @@ public class Server
         {
             // Each connection carries exactly one command. The loop then waits for the next
             // client.
-            TcpClient client = await listener!.AcceptTcpClientAsync();
+            using TcpClient client = await listener!.AcceptTcpClientAsync();
 
             if (!client.Connected)
                 continue;
 
-            StreamReader reader = new(client.GetStream());
-            StreamWriter writer = new(client.GetStream());
+            using StreamReader reader = new(client.GetStream());
+            using StreamWriter writer = new(client.GetStream());
 
             string? line = await reader.ReadLineAsync();
 
@@ -75,21 +75,21 @@ public class Server
                     break;
             }
 
-            // The writer auto-flushes nothing, so prompts and the report are only sent here. The
-            // client therefore sees no prompt before it has typed every answer.
+            // Prompts are flushed as they are asked, so only the report is sent here. The using
+            // declarations then close the connection.
             writer.Flush();
         }
     }
 
     private async Task<Container.HalfContainer> GetHalfContainer(StreamReader reader, StreamWriter writer)
     {
-        await writer.WriteLineAsync("Description:");
+        await Prompt(writer, "Description:");
         string? description = await reader.ReadLineAsync();
 
-        await writer.WriteLineAsync("Originating country:");
+        await Prompt(writer, "Originating country:");
         string? country = await reader.ReadLineAsync();
 
-        await writer.WriteLineAsync("Volume:");
+        await Prompt(writer, "Volume:");
         string? volume = await reader.ReadLineAsync();
 
         // Missing or non-numeric input becomes a volume of 0, which gives the base fee of 800.
@@ -107,16 +107,16 @@ public class Server
     }
     private async Task<Container.FullContainer> GetFullContainer(StreamReader reader, StreamWriter writer)
     {
-        await writer.WriteLineAsync("Description:");
+        await Prompt(writer, "Description:");
         string? description = await reader.ReadLineAsync() ?? "";
 
-        await writer.WriteLineAsync("Originating country:");
+        await Prompt(writer, "Originating country:");
         string? country = await reader.ReadLineAsync() ?? "";
 
-        await writer.WriteLineAsync("Weight:");
+        await Prompt(writer, "Weight:");
         string? weight = await reader.ReadLineAsync() ?? "0";
 
-        await writer.WriteLineAsync("Is refrigerated:");
+        await Prompt(writer, "Is refrigerated:");
         string? refridgerated = await reader.ReadLineAsync() ?? "false";
 
         // Missing or non-numeric weight becomes 0, which gives the base fee of 1500.
@@ -130,6 +130,22 @@ public class Server
             Weight = parsedWeight,
             IsRefrigerated = refridgerated.ToLower() == "true"
         };
+    }
+
+    /// <summary>
+    /// Sends the prompt at once, so the client sees it before its answer is read. A client that has
+    /// already closed misses the prompt, and the answers it sent are still read.
+    /// </summary>
+    private static async Task Prompt(StreamWriter writer, string prompt)
+    {
+        try
+        {
+            await writer.WriteLineAsync(prompt);
+            await writer.FlushAsync();
+        }
+        catch (IOException)
+        {
+        }
     }
 
     public void StopServer()

@@ -3,7 +3,7 @@ namespace ElroZo.Tests;
 using System.Net;
 using System.Net.Sockets;
 
-public class ServerTests : IDisposable
+public class ServerTests
 {
     private const int TimeoutMs = 5000;
 
@@ -12,8 +12,6 @@ public class ServerTests : IDisposable
     private readonly int port;
 
     private readonly Task loop;
-
-    private readonly List<TcpClient> clients = [];
 
     public ServerTests()
     {
@@ -27,42 +25,39 @@ public class ServerTests : IDisposable
     }
 
     /// <summary>
-    /// Sends the lines on a new connection and reads the number of reply lines asked for. The
-    /// server never closes a connection, so the reply is not read to its end.
+    /// Sends the command on a new connection, then each answer once its prompt has come, and reads
+    /// the reply until the server closes the connection.
     /// </summary>
-    private (TcpClient Client, List<string?> Reply) Send(int replyLines, params string[] lines)
+    private List<string> Send(string command, params string[] answers)
     {
-        TcpClient client = new("127.0.0.1", port);
-        clients.Add(client);
+        using TcpClient client = new("127.0.0.1", port);
         client.GetStream().ReadTimeout = TimeoutMs;
-
         StreamWriter writer = new(client.GetStream()) { AutoFlush = true };
-        foreach (string line in lines)
-            writer.WriteLine(line);
-
         StreamReader reader = new(client.GetStream());
-        List<string?> reply = [];
-        for (int i = 0; i < replyLines; i++)
-            reply.Add(reader.ReadLine());
 
-        return (client, reply);
-    }
+        List<string> reply = [];
+        writer.WriteLine(command);
+        foreach (string answer in answers)
+        {
+            reply.Add(reader.ReadLine()!);
+            writer.WriteLine(answer);
+        }
 
-    public void Dispose()
-    {
-        foreach (TcpClient client in clients)
-            client.Dispose();
+        while (reader.ReadLine() is string line)
+            reply.Add(line);
+
+        return reply;
     }
 
     [Fact]
     public async Task AddCommandsPromptAndStopRepliesWithReadableReport()
     {
         Assert.Equal(["Description:", "Originating country:", "Volume:"],
-            Send(3, "addhalf", "crates", "NL", "399").Reply);
+            Send("addhalf", "crates", "NL", "399"));
         Assert.Equal(["Description:", "Originating country:", "Weight:", "Is refrigerated:"],
-            Send(4, "AddFull", "cars", "DE", "250", "true").Reply);
+            Send("AddFull", "cars", "DE", "250", "true"));
 
-        List<string?> report = Send(14, "STOP").Reply;
+        List<string> report = Send("STOP");
 
         Assert.Equal("ElroZo.Container.HalfContainer", report[0]);
         Assert.Equal(["  crates", "  NL", "  803", ""], report[2..6]);
@@ -74,15 +69,16 @@ public class ServerTests : IDisposable
     [Fact]
     public void NonNumericSizeGivesBaseFeeAndUnknownLineIsIgnored()
     {
-        Send(3, "addhalf", "crates", "NL", "many");
-        Send(4, "addfull", "cars", "DE", "heavy", "no");
-        TcpClient ignored = Send(0, "add").Client;
+        Send("addhalf", "crates", "NL", "many");
+        // This client sends its answers and closes without reading a prompt.
+        using (TcpClient closed = new("127.0.0.1", port))
+            closed.GetStream().Write("addfull\ncars\nDE\nheavy\nno\n"u8);
+        Assert.Empty(Send("add"));
 
-        List<string?> report = Send(14, "stop").Reply;
+        List<string> report = Send("stop");
 
         Assert.Equal("  800", report[4]);
         Assert.Equal("  1500", report[10]);
         Assert.Equal(["NL 1", "DE 1"], report[12..14]);
-        Assert.Equal(0, ignored.Available);
     }
 }
