@@ -52,9 +52,9 @@ public class Server
             switch (line.ToLower())
             {
                 case "addhalf":
-                    Container.HalfContainer halfContainers = await GetHalfContainer(reader, writer);
+                    Container.HalfContainer halfContainer = await GetHalfContainer(reader, writer);
 
-                    company.Add(halfContainers);
+                    company.Add(halfContainer);
                     break;
                 case "addfull":
                     Container.FullContainer fullContainer = await GetFullContainer(reader, writer);
@@ -117,7 +117,7 @@ public class Server
         string? weight = await reader.ReadLineAsync() ?? "0";
 
         await Prompt(writer, "Is refrigerated:");
-        string? refridgerated = await reader.ReadLineAsync() ?? "false";
+        string? refrigerated = await reader.ReadLineAsync() ?? "false";
 
         // Missing or non-numeric weight becomes 0, which gives the base fee of 1500.
         if (!Int32.TryParse(weight, out int parsedWeight))
@@ -128,7 +128,7 @@ public class Server
             Description = description,
             CountryOfOrigin = country,
             Weight = parsedWeight,
-            IsRefrigerated = refridgerated.ToLower() == "true"
+            IsRefrigerated = refrigerated.ToLower() == "true"
         };
     }
 
