@@ -96,14 +96,12 @@ public class Server
         if (!Int32.TryParse(volume ?? "0", out int parsedVolume))
             parsedVolume = 0;
 
-        Container.HalfContainer container = new Container.HalfContainer()
+        return new Container.HalfContainer()
         {
             Description = description ?? "",
             CountryOfOrigin = country ?? "",
             Volume = parsedVolume
         };
-
-        return container;
     }
     private async Task<Container.FullContainer> GetFullContainer(StreamReader reader, StreamWriter writer)
     {

@@ -111,12 +111,10 @@ namespace ElroZo {
 
             // The Weight setter runs here and throws for values outside 0..20000, which
             // HandleClient reports as an ERR line.
-            var container = new FullContainer("Unknown", "Unknown") {
+            return new FullContainer("Unknown", "Unknown") {
                 IsRefrigerated = isRefrigerated,
                 Weight = weight
             };
-
-            return container;
         }
 
         private async Task<HalfContainer> ProcessHalfContainer(StreamReader reader, StreamWriter writer) {
@@ -126,11 +124,9 @@ namespace ElroZo {
                 throw new InvalidInputException("Invalid volume");
 
             // The Volume setter throws for values outside 0..40.
-            var container = new HalfContainer("Unknown", "Unknown") {
+            return new HalfContainer("Unknown", "Unknown") {
                 Volume = volume
             };
-
-            return container;
         }
 
         public void StopServer() {
