@@ -8,10 +8,10 @@ public class FullContainer : BaseContainer
 
     public override float Fee()
     {
-        const int M = 100;
+        const int StepSize = 100;
 
-        // Weight / M is integer division, so only whole hundreds count: a weight of 250 gives 1500
-        // + 2 * 1.014 = 1502.028.
-        return 1500 + (Weight / M) * 1.014f;
+        // Weight / StepSize is integer division, so only whole hundreds count: a weight of 250
+        // gives 1500 + 2 * 1.014 = 1502.028.
+        return 1500 + (Weight / StepSize) * 1.014f;
     }
 }

@@ -6,10 +6,10 @@ public class HalfContainer : BaseContainer
 
     public override float Fee()
     {
-        const int M = 100;
+        const int StepSize = 100;
 
-        // Volume / M is integer division: a volume of 399 gives 800 + 3 * 1.014 = 803.042. Volumes
-        // below 100 add nothing.
-        return 800 + (Volume / M) * 1.014f;
+        // Volume / StepSize is integer division: a volume of 399 gives 800 + 3 * 1.014 = 803.042.
+        // Volumes below 100 add nothing.
+        return 800 + (Volume / StepSize) * 1.014f;
     }
 }
